@@ -257,7 +257,7 @@ public class C_MenuSystem : MonoBehaviour {
 			GameObject.Find("btn_no_ads").transform.localPosition = new Vector3(0f, -100, 0);
 		}
 		
-		if (Storage.GetNotification()) {
+		if (Storage.GetNotification() && GameObject.Find("notification") != null) {
 			GameObject.Find("notification").transform.localPosition = new Vector3(0, -100, 0);
 		}
 		
@@ -1917,7 +1917,6 @@ public class C_MenuSystem : MonoBehaviour {
 			if (NonGameplayObjects[i].GetComponent<SpriteRenderer>() != null) {
 				NonGameplayObjects[i].GetComponent<SpriteRenderer>().enabled = false;
 			}
-			NonGameplayObjects[i].SetActive(false);
 		}
 	}
 	
