@@ -297,7 +297,8 @@ public class GameHost
 		glow.AddComponent<C_PlayerSpin>().SpinValue = 3;
 
 		GameObject dim = MakeSprite("dim", Camera, 0, 0, 1800, 3200);
-		MakeSprite("splash", Camera, 0, 0, 1800, 3200).AddComponent<C_SetRenderQueue>().RenderQueue = 4000;
+		dim.AddComponent<C_SetRenderQueue>().RenderQueue = 4000;
+		MakeSprite("splash", Camera, 0, 0, 1800, 3200);
 		GameObject wifi = MakeSprite("wifi_warning", Camera, 0, 0, 1600, 1600);
 		wifi.transform.position = new Vector3(-80, 0, 8);
 		MakeSprite("RIP", Camera, -200, 0);
@@ -312,7 +313,7 @@ public class GameHost
 		GameObject store = BuildStore();
 		GameObject video = BuildVideo();
 
-		Menu.AllScreens = new[] { main, hud, souls, afterGame, cappuccino, store, video };
+		Menu.AllScreens = new[] { store, video, main, hud, souls, afterGame, cappuccino };
 		Menu.StorePanel = store;
 		Menu.Dim = dim;
 		Menu.WiFiWarnning = wifi;
