@@ -64,11 +64,11 @@ public class GameHost
 			if (words.Length == 3)
 				Tap(Number(words[1]), Number(words[2]));
 			else if (!Tap(words[1]))
-				output = "no object " + words[1] + "\n";
+				output = words[1] + " is not in view\n";
 			break;
 		case "swipe":
 			if (!Swipe(words[1], Number(words[2])))
-				output = "no object " + words[1] + "\n";
+				output = words[1] + " is not in view\n";
 			break;
 		case "key":
 			Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -109,13 +109,15 @@ public class GameHost
 		Frames(1);
 	}
 
+	/// <summary>
+	/// Touches the named object where it is, if that is in view.
+	/// </summary>
 	public bool Tap(string name)
 	{
-		GameObject target = GameObject.Find(name);
-		if (target == null)
+		Vector2 at;
+		if (!InView(name, out at))
 			return false;
-		Vector3 position = target.transform.position;
-		Tap(position.x, position.y - Camera.transform.position.y);
+		Tap(at.x, at.y);
 		return true;
 	}
 
@@ -124,11 +126,11 @@ public class GameHost
 	/// </summary>
 	public bool Swipe(string name, float dy)
 	{
-		GameObject target = GameObject.Find(name);
-		if (target == null)
+		Vector2 at;
+		if (!InView(name, out at))
 			return false;
-		float x = target.transform.position.x;
-		float y = target.transform.position.y - Camera.transform.position.y;
+		float x = at.x;
+		float y = at.y;
 		Touch(x, y, TouchPhase.Began);
 		for (int step = 1; step <= 5; step++)
 			Touch(x, y + dy * step / 5, TouchPhase.Moved);
@@ -136,6 +138,19 @@ public class GameHost
 		Input.Clear();
 		Frames(1);
 		return true;
+	}
+
+	/// <summary>
+	/// The object's place in world units from the view's centre, if it exists and is in view.
+	/// </summary>
+	bool InView(string name, out Vector2 at)
+	{
+		GameObject target = GameObject.Find(name);
+		at = Vector2.zero;
+		if (target == null)
+			return false;
+		at = new Vector2(target.transform.position.x, target.transform.position.y - Camera.transform.position.y);
+		return Mathf.Abs(at.x) <= 16f * Screen.width / Screen.height && Mathf.Abs(at.y) <= 16;
 	}
 
 	/// <summary>
