@@ -191,6 +191,11 @@ public class RunTests
 		game.Run("key Escape");
 		game.Wait(2);
 		Assert.Equal("screen_main", game.Menu.CurrentScreen);
+
+		// What the run hid comes back: the fire rings of the souls screen.
+		game.Run("tap btn_souls");
+		game.Wait(2);
+		Assert.Contains(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "circle" && o.GetComponent<SpriteRenderer>().enabled);
 		Assert.False(EngineHost.ExceptionThrown);
 	}
 
