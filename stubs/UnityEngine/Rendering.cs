@@ -55,7 +55,6 @@ namespace UnityEngine
 		public void SetFloat(string property, float value) { values[property] = value; }
 		public void SetColor(string property, Color value) { values[property] = value; }
 		public void SetTexture(string property, Texture value) { values[property] = value; }
-		public float GetFloat(string property) { return (float)(Get(property) ?? 0f); }
 		public Color GetColor(string property) { return (Color)(Get(property) ?? Color.white); }
 
 		object Get(string property)
