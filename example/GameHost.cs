@@ -55,23 +55,33 @@ public class GameHost
 	{
 		string[] words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		string output = string.Empty;
+		float x, y;
+		KeyCode key;
 		switch (words[0])
 		{
 		case "wait":
-			Wait(Number(words[1]));
+			if (words.Length < 2 || !Number(words[1], out x))
+				goto default;
+			Wait(x);
 			break;
 		case "tap":
-			if (words.Length == 3)
-				Tap(Number(words[1]), Number(words[2]));
+			if (words.Length == 3 && Number(words[1], out x) && Number(words[2], out y))
+				Tap(x, y);
+			else if (words.Length != 2)
+				goto default;
 			else if (!Tap(words[1]))
 				output = words[1] + " is not in view\n";
 			break;
 		case "swipe":
-			if (!Swipe(words[1], Number(words[2])))
+			if (words.Length < 3 || !Number(words[2], out y))
+				goto default;
+			if (!Swipe(words[1], y))
 				output = words[1] + " is not in view\n";
 			break;
 		case "key":
-			Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+			if (words.Length < 2 || !Enum.TryParse(words[1], true, out key) || !char.IsLetter(words[1], 0))
+				goto default;
+			Input.PressKey(key);
 			Frames(1);
 			break;
 		case "pause":
@@ -81,6 +91,8 @@ public class GameHost
 			EngineHost.SendApplicationPause(false);
 			break;
 		case "show":
+			if (words.Length < 2)
+				goto default;
 			output = Show(words[1]) + "\n";
 			break;
 		default:
@@ -196,9 +208,9 @@ public class GameHost
 		return text;
 	}
 
-	static float Number(string word)
+	static bool Number(string word, out float value)
 	{
-		return float.Parse(word, CultureInfo.InvariantCulture);
+		return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
 	// ------------------------------------------------------------------
