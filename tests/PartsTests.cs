@@ -201,6 +201,9 @@ public class PartsTests
 		C_SoulController soul = board.Soul.GetComponent<C_SoulController>();
 		for (int frame = 0; frame < 60; frame++)
 		{
+			// Boards are released as they come, so the run goes on.
+			if (TestGame.Board(TestGame.NextBoard(game)).CheckCollision(game.Camera.transform.position) == 0)
+				game.Tap(0, -10);
 			game.Frames(1);
 			float left = System.Math.Min(board.Objects[2].transform.position.x, board.Objects[3].transform.position.x);
 			float right = System.Math.Max(board.Objects[2].transform.position.x, board.Objects[3].transform.position.x);

@@ -30,14 +30,18 @@ public class RunTests
 		Assert.Equal(0f, BarColor(game, 0).a);
 
 		// A free soul at the figure when its board comes near is caught once, for the bonus value.
+		// A new run: waiting for a board lets the next board's moment to be released go by.
+		game = TestGame.StartRun();
 		game.Platforms.DropPropability = 1;
 		C_SoulController soul = null;
 		while (soul == null)
 		{
 			int id = TestGame.ReleaseWhen(game, 0);
+			if (TestGame.Board(id).Soul == null)
+				continue;
 			while (Mathf.Abs(TestGame.Board(id).ParentObject.transform.position.y - game.Camera.transform.position.y) > 2)
 				game.Frames(1);
-			if (TestGame.Board(id).Soul != null && TestGame.Board(id).Soul.GetComponent<C_SoulController>().Free)
+			if (TestGame.Board(id).Soul.GetComponent<C_SoulController>().Free)
 				soul = TestGame.Board(id).Soul.GetComponent<C_SoulController>();
 		}
 		int souls = SaveLoad.Data.TotalSouls;
