@@ -16,9 +16,7 @@ public class SaveLoad{
 	}
 	
 	public static void Save(string filePath){
-		// The name is appended as is, with no separator. Load builds the path the same way, so
-		// both reach the same file.
-		filePath = Application.persistentDataPath + filePath;
+		filePath = Path.Combine(Application.persistentDataPath, filePath);
 
 		Stream stream = File.Open(filePath, FileMode.Create);
 		BinaryFormatter bin = new BinaryFormatter();
@@ -40,21 +38,28 @@ public class SaveLoad{
 
 		Data = new SaveData();
 
-		filePath = Application.persistentDataPath + filePath;
+		filePath = Path.Combine(Application.persistentDataPath, filePath);
 
 		// First run: a default SaveData is written so the Deserialize below has content to read.
+		// filePath is rooted now, and Path.Combine keeps a rooted path, so Save writes this file.
 		if (!File.Exists(filePath))
 		{
 			Stream stream = File.Create(filePath);
 			stream.Close();
-			Save ();
+			Save (filePath);
 		}
 
 		Stream str = File.Open(filePath, FileMode.Open);
 		BinaryFormatter bf = new BinaryFormatter ();
 		bf.Binder = new VersionDeserializationBinder(); 
-		Data = (SaveData)bf.Deserialize (str);
-		str.Close ();
+		try
+		{
+			Data = (SaveData)bf.Deserialize (str);
+		}
+		finally
+		{
+			str.Close ();
+		}
 	}
 	
 }

@@ -22,6 +22,12 @@ public class SaveFileTests
 		Assert.Equal(25, storage.GetTotalSouls());
 		Assert.Equal(40, storage.GetBestScore());
 		Assert.True(storage.GetSoundIsOn());
+
+		// A file of another name is made with the defaults in the same folder.
+		SaveLoad.Data = null;
+		SaveLoad.Load("other.cjc");
+		Assert.True(File.Exists(Path.Combine(folder, "other.cjc")));
+		Assert.Equal(0, SaveLoad.Data.TotalSouls);
 	}
 
 	[Fact]

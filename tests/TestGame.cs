@@ -17,7 +17,7 @@ static class TestGame
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(folder);
-		Application.persistentDataPath = folder + Path.DirectorySeparatorChar;
+		Application.persistentDataPath = folder;
 		SaveLoad.Data = null;
 		return folder;
 	}

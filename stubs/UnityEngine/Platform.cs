@@ -92,7 +92,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static string persistentDataPath = Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar;
+		public static string persistentDataPath = Directory.GetCurrentDirectory();
 		public static string lastOpenedURL;
 
 		public static void OpenURL(string url)
