@@ -26,8 +26,7 @@ public class C_Storage : MonoBehaviour {
 		SaveLoad.Load ();
 		if (SaveLoad.Data.LastDayOfYear == -1)
 		{
-			// Only the first call stores a day; nothing in this method calls Save, so changes
-			// persist with the next setter that does.
+			// Nothing in this method calls Save, so changes persist with the next setter that does.
 			SaveLoad.Data.LastDayOfYear = currentDayOfYear;
 
 			return 0;
@@ -38,6 +37,7 @@ public class C_Storage : MonoBehaviour {
 		}
 		else if (currentDayOfYear - SaveLoad.Data.LastDayOfYear == 1)
 		{
+			SaveLoad.Data.LastDayOfYear = currentDayOfYear;
 			SaveLoad.Data.DaysInRow++;
 			if (SaveLoad.Data.DaysInRow > 3)
 			{
@@ -48,6 +48,7 @@ public class C_Storage : MonoBehaviour {
 		}
 		else
 		{
+			SaveLoad.Data.LastDayOfYear = currentDayOfYear;
 			SaveLoad.Data.DaysInRow--;
 			if (SaveLoad.Data.DaysInRow < 0)
 			{
