@@ -140,7 +140,7 @@ public class C_MenuSystem : MonoBehaviour {
 	
 	private C_Storage Storage;
 	
-	private GameObject[] NonGameplayObjects;
+	private GameObject[] NonGameplayObjects = new GameObject[0];
 	
 	public bool VideoLoaded = false;
 
@@ -155,6 +155,9 @@ public class C_MenuSystem : MonoBehaviour {
 		string htmlText = string.Empty;
 		HttpWebRequest request;
 		request = (HttpWebRequest)WebRequest.Create("http://google.com");
+		// The game waits on this answer, so a slow or absent network gives up after 5 s.
+		request.Timeout = 5000;
+		request.ReadWriteTimeout = 5000;
 		
 		try {
 			HttpWebResponse resp;
@@ -168,7 +171,7 @@ public class C_MenuSystem : MonoBehaviour {
 					using (sr = new StreamReader(resp.GetResponseStream()))
 					{
 						var titleFilterArray = new Char[80];
-						sr.Read(titleFilterArray, 0, titleFilterArray.Length);
+						sr.ReadBlock(titleFilterArray, 0, titleFilterArray.Length);
 						foreach (Char c in titleFilterArray)
 						{
 							htmlText += c;
@@ -941,9 +944,10 @@ public class C_MenuSystem : MonoBehaviour {
 				}
 			} 
 			
-			GetComponent<C_PlatformController>().GeneratePlatforms();
-			
+			// Menu objects are hidden before the first board is made, so its soul stays in play.
 			EnterGameplay();
+			
+			GetComponent<C_PlatformController>().GeneratePlatforms();
 			
 		} else if (CurrentScreen == "screen_hud" || CurrentScreen == "screen_after_game") {
 			if (name == "screen_main" || name == "screen_souls") {				
@@ -1911,19 +1915,25 @@ public class C_MenuSystem : MonoBehaviour {
 	}
 	
 	public void EnterGameplay() {
+		// What an earlier run hid (a retry) is brought back first, so the search finds it again.
+		ExitGameplay();
 		NonGameplayObjects = GameObject.FindGameObjectsWithTag("Untagged");
 		
 		for (int i=0;i<NonGameplayObjects.Length;i++) {
 			if (NonGameplayObjects[i].GetComponent<SpriteRenderer>() != null) {
 				NonGameplayObjects[i].GetComponent<SpriteRenderer>().enabled = false;
 			}
+			NonGameplayObjects[i].SetActive(false);
 		}
 	}
 	
 	public void ExitGameplay() {
-		NonGameplayObjects = GameObject.FindGameObjectsWithTag("Untagged");
-		
+		// A tag search finds active objects only, so the ones EnterGameplay deactivated come from
+		// its list; those destroyed during the run are skipped.
 		for (int i=0;i<NonGameplayObjects.Length;i++) {
+			if (NonGameplayObjects[i] == null) {
+				continue;
+			}
 			if (NonGameplayObjects[i].GetComponent<SpriteRenderer>() != null) {
 				NonGameplayObjects[i].GetComponent<SpriteRenderer>().enabled = true;
 			}

@@ -192,11 +192,14 @@ public class RunTests
 		}
 		game = TestGame.StartRun();
 		TestGame.Fail(game);
+		game.Run("tap btn_retry");
+		game.Wait(2);
+		TestGame.Fail(game);
 		game.Run("key Escape");
 		game.Wait(2);
 		Assert.Equal("screen_main", game.Menu.CurrentScreen);
 
-		// What the run hid comes back: the fire rings of the souls screen.
+		// What the runs hid comes back: the fire rings of the souls screen.
 		game.Run("tap btn_souls");
 		game.Wait(2);
 		Assert.Contains(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "circle" && o.GetComponent<SpriteRenderer>().enabled);
