@@ -133,7 +133,10 @@ public class C_BackgroundMovement : MonoBehaviour
 		for (int i = 0; i < BackgroundObjects.Count; ++i)
 		{
 			for (int j = 0; j < BackgroundObjects[i].Count; ++j)
+			{
+				Object.Destroy(BackgroundObjects[i][j].GetComponent<SpriteRenderer>().material);
 				Object.Destroy(BackgroundObjects[i][j]);
+			}
 			// Bridges get one fewer column than backgrounds. Init fills bridge columns 0 and 1, so
 			// NumOfSlices must be at least 3.
 			BackgroundObjects[i].Clear();
@@ -142,7 +145,10 @@ public class C_BackgroundMovement : MonoBehaviour
 		for (int i = 0; i < BridgeObjects.Count; ++i)
 		{
 			for (int j = 0; j < BridgeObjects[i].Count; ++j)
+			{
+				Object.Destroy(BridgeObjects[i][j].GetComponent<SpriteRenderer>().material);
 				Object.Destroy(BridgeObjects[i][j]);
+			}
 			BridgeObjects[i].Clear();
 		}
 		BridgeObjects.Clear();
@@ -303,8 +309,9 @@ public class C_BackgroundMovement : MonoBehaviour
 	private void DeleteBridge()
 	{
 		for (int k = 0; k < BridgeObjects.Count; ++k)
-			if (BridgeObjects[k][0].transform.position.y - transform.position.y > 25.0f)
+			if (BridgeObjects[k].Count > 0 && BridgeObjects[k][0].transform.position.y - transform.position.y > 25.0f)
 			{
+				Object.Destroy(BridgeObjects[k][0].GetComponent<SpriteRenderer>().material);
 				Object.Destroy(BridgeObjects[k][0]);
 				BridgeObjects[k].RemoveAt(0);
 			}
@@ -344,6 +351,8 @@ public class C_BackgroundMovement : MonoBehaviour
 			if (BackgroundObjects[k][0].transform.position.y - delta - transform.position.y > 25.0f)
 			{
 				// Index 1 is removed before 0 so the removal does not shift the other index.
+				Object.Destroy(BackgroundObjects[k][1].GetComponent<SpriteRenderer>().material);
+				Object.Destroy(BackgroundObjects[k][0].GetComponent<SpriteRenderer>().material);
 				Object.Destroy(BackgroundObjects[k][1]);
 				Object.Destroy(BackgroundObjects[k][0]);
 				BackgroundObjects[k].RemoveAt(1);
