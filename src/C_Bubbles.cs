@@ -46,6 +46,7 @@ public class C_Bubbles : C_FadeEffect
             Run = false;
             for (int i = 0; i < this.Particles.Count; i++)
             {
+                Destroy(Particles[i].ParticleObject.GetComponent<SpriteRenderer>().material);
                 Destroy(Particles[i].ParticleObject);
             }
             Particles.Clear();
@@ -79,6 +80,7 @@ public class C_Bubbles : C_FadeEffect
             // not skip an entry.
             if (Particles[i].ParticleObject.transform.position.y > 20)
             {
+                Destroy(Particles[i].ParticleObject.GetComponent<SpriteRenderer>().material);
                 Destroy(Particles[i].ParticleObject);
                 Particles.RemoveAt(i);
             }

@@ -77,6 +77,11 @@ public class C_Explosion : C_FadeEffect
             Bows.Clear();
             BowsTop.Clear();
             CirclesVelocities.Clear();
+            Angles.Clear();
+            Radiuses.Clear();
+            Velocities.Clear();
+            VelocitiesTop.Clear();
+            PositionTop.Clear();
 
 
             Destroy(RightCircle);
@@ -239,6 +244,13 @@ public class C_Explosion : C_FadeEffect
         // value left when this method finishes.
         this.GetComponent<SpriteRenderer>().material.renderQueue = RenderQueue;
 
+        // A run still going, or one started during the splash delay, gives up its bases here.
+        if (Run)
+        {
+            Destroy(RightCircle);
+            Destroy(LeftCircle);
+            Destroy(TopCircle);
+        }
         TopCircle = GenerateTop(Vector3.zero, 4);
         RightCircle = GenerateBow(Vector3.zero, this.transform.localScale.x / 3);
         LeftCircle = GenerateBow(Vector3.zero, this.transform.localScale.x / 3);

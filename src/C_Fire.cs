@@ -199,11 +199,11 @@ public class C_Fire : MonoBehaviour
 		GameObject circle = new GameObject("circle");
 		circle.AddComponent<SpriteRenderer>();
 
-		GetComponent<SpriteRenderer>().material.renderQueue = RenderQueue - 1;
+		circle.GetComponent<SpriteRenderer>().material = FireMaterial;
 		// One sorting step below this sprite, so the circles draw behind it.
 		circle.GetComponent<SpriteRenderer>().sortingOrder = GetComponent<SpriteRenderer>().sortingOrder - 1;
 		circle.GetComponent<SpriteRenderer>().sprite = CircleSprite;
-		circle.GetComponent<SpriteRenderer>().material = FireMaterial;
+		circle.GetComponent<SpriteRenderer>().material.renderQueue = RenderQueue - 1;
 		circle.transform.position = position + new Vector3(0f, 0f, -0.1f);
 		// Mirrors the sprite horizontally when x is zero or negative.
 		circle.transform.localScale = new Vector3(position.x > 0 ? scale * 3.5f : -scale * 3.5f, scale * 3.5f, 1f);

@@ -44,9 +44,12 @@ public class C_PlantGrow : C_FadeEffect
         {
             Plants[i].GetComponent<MeshRenderer>().enabled = false;
         }
-        Color c = Fade.GetComponent<SpriteRenderer>().color;
-        c.a = 0;
-        Fade.GetComponent<SpriteRenderer>().color = c;
+        if (Fade != null)
+        {
+            Color c = Fade.GetComponent<SpriteRenderer>().color;
+            c.a = 0;
+            Fade.GetComponent<SpriteRenderer>().color = c;
+        }
 
         // The effect is parked far off screen until Update starts positioning it.
         transform.position = new Vector3(-100, 0, 0);
@@ -127,9 +130,9 @@ public class C_PlantGrow : C_FadeEffect
     void CreateMeshBlock(Vector2 position, float yOffset)
     {
         GameObject Block = new GameObject("Block");
+        Block.transform.parent = transform;
         Block.transform.localScale = new Vector3(0.7f, 2, 1);
         Block.transform.localPosition = position;
-        Block.transform.parent = transform;
 
         Mesh mesh = new Mesh();
         Block.AddComponent<MeshFilter>();

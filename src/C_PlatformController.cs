@@ -1104,7 +1104,7 @@ public class C_PlatformController : MonoBehaviour {
                 record.GetComponent<SpriteRenderer>().sortingOrder = 21;
                 record.GetComponent<SpriteRenderer>().material.renderQueue = 0;
                 record.GetComponent<SpriteRenderer>().material.SetTexture("_MainTex", UsersToShow[i].UserProfile.image);
-                record.transform.parent = record.transform;
+                record.transform.parent = rip.transform;
                 
                 // Each record marker is placed once; removing the entry keeps it from showing on
                 // later boards.

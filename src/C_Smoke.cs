@@ -55,6 +55,7 @@ public class C_Smoke : C_FadeEffect
 			
 			for (int i = 0; i < Particles.Count; i++)
 			{
+				Destroy(Particles[i].ParticleObject.GetComponent<SpriteRenderer>().material);
 				Destroy(Particles[i].ParticleObject);
 			}
 			Particles.Clear();
@@ -94,6 +95,7 @@ public class C_Smoke : C_FadeEffect
 		{
 			if (Particles[i].ParticleObject.transform.position.y > 20)
 			{
+				Destroy(Particles[i].ParticleObject.GetComponent<SpriteRenderer>().material);
 				Destroy(Particles[i].ParticleObject);
 				Particles.RemoveAt(i);
 			}

@@ -93,8 +93,8 @@ public class C_TextBox : MonoBehaviour {
 			// A line break is the two characters backslash and n, not '\n'.
 			if (localText[i] == '\\' && i + 1 < localText.Length && localText[i + 1] == 'n')
 			{
-				// The new line's y is measured from world zero, not from the box position.
-				CurPos = new Vector3(transform.position.x, -Size * Lines.Count * 0.9f, -2);
+				// Line n starts 0.9 × Size × n below the box.
+				CurPos = new Vector3(transform.position.x, transform.position.y - Size * Lines.Count * 0.9f, -2);
 				Lines.Add(new List<GameObject>());
 				LeftSpacing.Add (0);
 				i++;

@@ -57,11 +57,9 @@ public class PartsTests
 		Assert.Equal(0, storage.GetDayInRow(100));
 		Assert.Equal(0, storage.GetDayInRow(100));
 		Assert.Equal(1, storage.GetDayInRow(101));
-		SaveLoad.Data.LastDayOfYear = 101;
+		Assert.Equal(0, storage.GetDayInRow(101));
 		Assert.Equal(2, storage.GetDayInRow(102));
-		SaveLoad.Data.LastDayOfYear = 102;
 		Assert.Equal(3, storage.GetDayInRow(103));
-		SaveLoad.Data.LastDayOfYear = 103;
 		Assert.Equal(3, storage.GetDayInRow(104));
 		Assert.Equal(2, storage.GetDayInRow(110));
 		Assert.Equal(1, storage.GetDayInRow(1));
@@ -101,7 +99,7 @@ public class PartsTests
 		letters = Letters(box);
 		Assert.Equal(4, letters.Length);
 		Assert.Equal(letters[0].position.y, letters[1].position.y);
-		Assert.True(letters[2].position.y < letters[0].position.y);
+		Assert.Equal(0.9f, letters[0].position.y - letters[2].position.y, 3);
 		Assert.Equal(letters[0].position.x, letters[2].position.x, 3);
 
 		box.SetColor(Color.black);
@@ -140,9 +138,12 @@ public class PartsTests
 		float y = pieces[0].transform.position.y;
 		game.Frames(1);
 		Assert.True(pieces[0].transform.position.y < y);
+		// A piece left behind is destroyed with its own material.
+		Material left = pieces[0].GetComponent<SpriteRenderer>().material;
 		game.Camera.transform.position = new Vector3(0, -10000, -10);
 		game.Frames(1);
 		Assert.Equal(0.2f, background.Velocity, 3);
+		Assert.True(pieces[0] == null && left == null);
 		pieces = Pieces("background");
 
 		game.Menu.CurrentScreen = "screen_main";
@@ -153,7 +154,9 @@ public class PartsTests
 		game.Frames(1);
 		Assert.True(pieces[0].transform.position.y > y);
 
+		// More columns than three: the bridge columns past the first two stay empty.
 		game.Camera.transform.position = new Vector3(0, 0, -10);
+		background.NumOfSlices = 4;
 		background.ResetBackground(2);
 		GameObject bridge = Pieces("bridge").First(b => b.transform.position.y - game.Camera.transform.position.y > -17);
 		float x = bridge.transform.position.x;
@@ -173,6 +176,10 @@ public class PartsTests
 		foreach (GameObject obj in game.Menu.BackFadeEffects)
 		{
 			C_FadeEffect effect = obj.GetComponent<C_FadeEffect>();
+			int untagged = GameObject.FindGameObjectsWithTag("Untagged").Length;
+			// A second call while running starts over and leaves nothing of the first behind.
+			effect.RunEffect();
+			game.Frames(10);
 			effect.RunEffect();
 			float most = 0;
 			int frames = 0;
@@ -185,8 +192,21 @@ public class PartsTests
 			Assert.InRange(frames / 60f, 1.5f, 2.4f);
 			Assert.False(obj.GetComponent<SpriteRenderer>().enabled && !(effect is C_PlantGrow), obj.name);
 			Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "particle");
+			Assert.Equal(untagged, GameObject.FindGameObjectsWithTag("Untagged").Length);
 		}
 		Assert.All(game.Menu.BackFadeEffects[3].GetComponent<C_PlantGrow>().Plants, p => Assert.False(p.GetComponent<MeshRenderer>().enabled));
+
+		// Strips are placed in the effect's own frame wherever the effect stands.
+		GameObject plant = new GameObject("plant");
+		plant.transform.position = new Vector3(4, 2, 0);
+		plant.transform.localScale = new Vector3(2, 2, 1);
+		plant.AddComponent<SpriteRenderer>();
+		C_PlantGrow grow = plant.AddComponent<C_PlantGrow>();
+		grow.material = new Material();
+		grow.Fade = GameObject.Find("fx_plant_fade");
+		game.Frames(1);
+		Assert.Equal(3f, grow.Plants[1].transform.localPosition.x, 3);
+		Assert.Equal(new Vector3(0.7f, 2, 1), grow.Plants[1].transform.localScale);
 		Assert.False(EngineHost.ExceptionThrown);
 	}
 
