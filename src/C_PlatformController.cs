@@ -138,16 +138,16 @@ public class C_PlatformController : MonoBehaviour {
             float d = playerPos.y - ParentObject.transform.position.y;
             
             // Return 1 means outside the hole (a hit on spikes), 2 means within
-            // CollisionParameter3 of the hole centre (a perfect pass), and 0 means a plain pass.
+            // PerfectRadius of the hole centre (a perfect pass), and 0 means a plain pass.
             // The checks run in this order, so a perfect pass is only reported when the player is
             // inside the hole.
-            if(d < a + CollisionParameter1)
+            if(d < a + HoleBeginMargin)
                 return 1;
             
-            if(d > b + CollisionParameter2)
+            if(d > b + HoleEndMargin)
                 return 1;
             
-            if(Mathf.Abs(d - c - CollisionParameter4) < CollisionParameter3)
+            if(Mathf.Abs(d - c - PerfectOffset) < PerfectRadius)
                 return 2;
             
             return 0;
@@ -160,13 +160,13 @@ public class C_PlatformController : MonoBehaviour {
     
     //פרמטרי התנגשויות לכל כוכביות ופלטפורמה
     //אורך התחנות הלוגי של הכוכביות
-    public static float CollisionParameter1 = 0.8f;
+    public static float HoleBeginMargin = 0.8f;
     //אורך התחנות הלוגי של הפלטפורמות
-    public static float CollisionParameter2 = 0.3f;
+    public static float HoleEndMargin = 0.3f;
     //רדיוס כניסה לערך מדויק
-    public static float CollisionParameter3 = 0.25f;
+    public static float PerfectRadius = 0.25f;
     //מרכז התחנות הלוגי של הבונוסים
-    public static float CollisionParameter4 = 0.35f;
+    public static float PerfectOffset = 0.35f;
 
     //מספר מזהה לפלטפורמה הבאה
     public static int CurrentPlatformID = 0;
