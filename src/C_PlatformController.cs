@@ -216,7 +216,7 @@ public class C_PlatformController : MonoBehaviour {
     Vector3 currentPosition = new Vector3(0, 0, -6);
     Vector3 currentScale = new Vector3(0.7f, 0.7f, 1);
     Vector3 targetScale = new Vector3(0.7f, 0.7f, 1);
-    Vector3 targetlPosition = new Vector3(0, 0, -6);
+    Vector3 targetPosition = new Vector3(0, 0, -6);
 
     //--------------------------------------------------//
     //שדות הסבר
@@ -315,7 +315,7 @@ public class C_PlatformController : MonoBehaviour {
         transform.position -= new Vector3(0, Velocity * d, 0);
         
         //משתנה חבוי
-        bool fc = false;
+        bool collisionChecked = false;
         
         //שינוי שקיפות של בונוס מושלם
         Color bc = Color.white;
@@ -336,7 +336,7 @@ public class C_PlatformController : MonoBehaviour {
             currentPosition = new Vector3(0, 12, -6);
         }
         else {
-            currentPosition = currentPosition * 0.95f + targetlPosition * 0.05f;
+            currentPosition = currentPosition * 0.95f + targetPosition * 0.05f;
             currentScale = currentScale * 0.95f + targetScale * 0.05f;
             PlayerObject.transform.localScale = currentScale;
             PlayerObject.transform.localPosition = currentPosition;
@@ -534,7 +534,7 @@ public class C_PlatformController : MonoBehaviour {
                 }
                 
                 //בדיקה אם השחקן נמצא בפלטפורמה והתוצאה שלה
-                if(!fc) {
+                if(!collisionChecked) {
                     //בדיקת טווח
                     if(!ToIgnore[i]) {
                         if(
@@ -580,7 +580,7 @@ public class C_PlatformController : MonoBehaviour {
                                 }
                             }
                                 
-                            fc = true;
+                            collisionChecked = true;
                         }
                     }
                 }
@@ -635,10 +635,10 @@ public class C_PlatformController : MonoBehaviour {
         if (MenuSystem.CurrentScreen != "screen_hud")
             alpha = 0;
         // Squaring alpha makes the blend toward the theme colour lag behind the fade-in.
-        float alpha3 = Mathf.Pow(alpha, 2);
+        float blend = Mathf.Pow(alpha, 2);
         
         //קבלת צבע
-        Color color = GetComponent<C_BackgroundMovement>().BackgroundColors[GetComponent<C_BackgroundMovement>().CurrentTheme] * (1 - alpha3) + back_color * alpha3;
+        Color color = GetComponent<C_BackgroundMovement>().BackgroundColors[GetComponent<C_BackgroundMovement>().CurrentTheme] * (1 - blend) + back_color * blend;
         color.a = alpha;
         
         //איפוס מצב
@@ -929,37 +929,37 @@ public class C_PlatformController : MonoBehaviour {
         
         // Bounds for where the hole may start, in spike cells, from the gap between the previous
         // hole and this board's offset; Random.Range(int,int) excludes its upper bound, so HBegin
-        // stays below MaxLengthPlatform.
-        int MaxLengthPlatform = (int)((diff - x_pos2) / SpikeWidth) - 5;
-        int MinLengthPlatform = (int)(-x_pos2 / SpikeWidth) + 3;
+        // stays below MaxHoleBegin.
+        int MaxHoleBegin = (int)((diff - x_pos2) / SpikeWidth) - 5;
+        int MinHoleBegin = (int)(-x_pos2 / SpikeWidth) + 3;
 
         // Only one reroll of x_pos2 is made; the bounds are not recomputed, so HBegin can still
         // come from an inverted or empty range.
-        if(MaxLengthPlatform <= MinLengthPlatform)
+        if(MaxHoleBegin <= MinHoleBegin)
             x_pos2 = Random.Range(-1f, -7f);
         
         // Length depends only on the integer part of x_pos2: x_pos2 in (-1,0] gives 18, -3.4 gives
         // 24 (cast truncates toward zero to -3, then 20 - (-2)*2).
         int Length = 20 - ((int)x_pos2 + 1) * 2;
-        int HBegin = Random.Range(MinLengthPlatform, MaxLengthPlatform);
-        int HEnd = Random.Range(4, 10);
+        int HBegin = Random.Range(MinHoleBegin, MaxHoleBegin);
+        int HWidth = Random.Range(4, 10);
         
-        // While the forced-tutorial counter runs, each board gets the widest hole (HEnd 10) and an
+        // While the forced-tutorial counter runs, each board gets the widest hole (HWidth 10) and an
         // extra 5 units of vertical spacing; the counter reaching 1 marks the tutorial as done.
         if(Tutorial > 0) {
             if(Tutorial == 1)
                 GetComponent<C_Storage>().SetTutorial(true);
                 
             Tutorial--;
-            HEnd = 10;
+            HWidth = 10;
             y_pos -= 5;
         }
             
-        if(HBegin + HEnd > Length - 3) HBegin = Length - 3 - HEnd;
+        if(HBegin + HWidth > Length - 3) HBegin = Length - 3 - HWidth;
         // Clamp keeps the hole inside the board with three cells of spikes after it; e.g. Length
-        // 20, HEnd 8 gives HBegin at most 9. This can push HBegin below MinLengthPlatform, and a
+        // 20, HWidth 8 gives HBegin at most 9. This can push HBegin below MinHoleBegin, and a
         // negative result would index SpikeSprites out of range.
-        return CreatePlatform(Length, HBegin, HBegin + HEnd, new Vector3(x_pos2, previous.Objects[0].transform.position.y + y_pos, -3));
+        return CreatePlatform(Length, HBegin, HBegin + HWidth, new Vector3(x_pos2, previous.Objects[0].transform.position.y + y_pos, -3));
     }
     
     //--------------------------------------------------//
@@ -1041,7 +1041,7 @@ public class C_PlatformController : MonoBehaviour {
         hole.AddComponent<SpriteRenderer>();
         hole.GetComponent<SpriteRenderer>().sortingOrder = 21;
         // HoleSprites is indexed by hole width minus 4, so widths 4..13 need at least 10 sprites.
-        // CreateNextObstacle produces HEnd from 4 to 10.
+        // CreateNextObstacle produces HWidth from 4 to 10.
         hole.GetComponent<SpriteRenderer>().sprite = HoleSprites[holeEnd - holeBegin - 4];
         hole.GetComponent<SpriteRenderer>().material.renderQueue = 0;
         //הגדרת כיוון
