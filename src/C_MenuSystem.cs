@@ -961,10 +961,10 @@ public class C_MenuSystem : MonoBehaviour {
 		for (int i = 0; i < AllScreens.Length; i++) {
 			if (AllScreens[i].name == name) {
 				AllScreens[i].transform.position = new Vector3(0, 0, -2);
-				SetScreenVisivility(AllScreens[i], true);
+				SetScreenVisibility(AllScreens[i], true);
 			} else {
 				AllScreens[i].transform.position = new Vector3(-100, 0, 0);
-				SetScreenVisivility(AllScreens[i], false);
+				SetScreenVisibility(AllScreens[i], false);
 			}
 		}
 		
@@ -1029,7 +1029,7 @@ public class C_MenuSystem : MonoBehaviour {
 		Chartboost.cacheInterstitial(CBLocation.HomeScreen);
 	}
 	
-	void SetScreenVisivility(GameObject screen, bool value) {
+	void SetScreenVisibility(GameObject screen, bool value) {
 		for (int i = 0; i < screen.transform.childCount; i++) {
 			for (int j = 0; j < screen.transform.GetChild(i).transform.childCount; j++) {
 				for (int k = 0; k < screen.transform.GetChild(i).transform.GetChild(j).transform.childCount; k++) {
@@ -1045,7 +1045,7 @@ public class C_MenuSystem : MonoBehaviour {
 	public int[] Backgrounds;
 	public int BackgroundCount;
 		
-	void SetInitPltform() {
+	void SetInitPlatform() {
 		condition_0_0.GetComponent<C_TextBox>().SetText(" ");
 		condition_1_0.GetComponent<C_TextBox>().SetText(" ");
 		condition_0_1.GetComponent<C_TextBox>().SetText(" ");
@@ -1122,17 +1122,17 @@ public class C_MenuSystem : MonoBehaviour {
 			}
 			
 			if (Mathf.Abs(dy) < 0.2f && EndTouch) {
-				int temp = CurrentCircle * 3;
+				int character = CurrentCircle * 3;
 				if (!Storage.GetCircle(CurrentCircle)) {
 					if (!ErrorSource.isPlaying)
 						ErrorSource.Play();
 				} else {
 					if (ex < -2f) {
-						temp = temp;
+						character = character;
 					} else if (ex > 2f) {
-						temp += 2;
+						character += 2;
 					} else {
-						temp += 1;
+						character += 1;
 					}
 					
 					
@@ -1146,14 +1146,14 @@ public class C_MenuSystem : MonoBehaviour {
 					GameObject.Find("btn_unlock_0").transform.localPosition = new Vector3(-100, 6, 0);
 					GameObject.Find("btn_unlock_1").transform.localPosition = new Vector3(-100, 6, 0);
 
-					if (Storage.IsCharacterEnable(temp)) {
-						Storage.ChangeCurrentCharacter(temp);
-						CurrentSelectedCharacter = temp;
+					if (Storage.IsCharacterEnable(character)) {
+						Storage.ChangeCurrentCharacter(character);
+						CurrentSelectedCharacter = character;
 						
 						if (CurrentCircle % 2 == 0) {
-							character_0_name_0.GetComponent<C_TextBox>().SetColor(temp % 3 == 0 ? Color.white : Color.black);
-							character_1_name_0.GetComponent<C_TextBox>().SetColor(temp % 3 == 1 ? Color.white : Color.black);
-							character_2_name_0.GetComponent<C_TextBox>().SetColor(temp % 3 == 2 ? Color.white : Color.black);
+							character_0_name_0.GetComponent<C_TextBox>().SetColor(character % 3 == 0 ? Color.white : Color.black);
+							character_1_name_0.GetComponent<C_TextBox>().SetColor(character % 3 == 1 ? Color.white : Color.black);
+							character_2_name_0.GetComponent<C_TextBox>().SetColor(character % 3 == 2 ? Color.white : Color.black);
 							character_0_name_1.GetComponent<C_TextBox>().SetColor(Color.black);
 							character_1_name_1.GetComponent<C_TextBox>().SetColor(Color.black);
 							character_2_name_1.GetComponent<C_TextBox>().SetColor(Color.black);
@@ -1161,37 +1161,37 @@ public class C_MenuSystem : MonoBehaviour {
 							character_0_name_0.GetComponent<C_TextBox>().SetColor(Color.black);
 							character_1_name_0.GetComponent<C_TextBox>().SetColor(Color.black);
 							character_2_name_0.GetComponent<C_TextBox>().SetColor(Color.black);
-							character_0_name_1.GetComponent<C_TextBox>().SetColor(temp % 3 == 0 ? Color.white : Color.black);
-							character_1_name_1.GetComponent<C_TextBox>().SetColor(temp % 3 == 1 ? Color.white : Color.black);
-							character_2_name_1.GetComponent<C_TextBox>().SetColor(temp % 3 == 2 ? Color.white : Color.black);		
+							character_0_name_1.GetComponent<C_TextBox>().SetColor(character % 3 == 0 ? Color.white : Color.black);
+							character_1_name_1.GetComponent<C_TextBox>().SetColor(character % 3 == 1 ? Color.white : Color.black);
+							character_2_name_1.GetComponent<C_TextBox>().SetColor(character % 3 == 2 ? Color.white : Color.black);		
 						}
 						if (!ClickSource.isPlaying)
 							ClickSource.Play();
 					} else {
-						string text = Storage.GetConditionsDescription(temp);
+						string text = Storage.GetConditionsDescription(character);
 						
 						
-						CurrentSelectedCharacter = temp;
-						if (temp == CharacterLike) {
+						CurrentSelectedCharacter = character;
+						if (character == CharacterLike) {
 							text	= "like the game     ";
 							Btn_Like.GetComponent<SpriteRenderer>().enabled = true;
-						} else if (temp == CharacterRate) {
+						} else if (character == CharacterRate) {
 							text	= "rate the game      ";
 							Btn_Rate.GetComponent<SpriteRenderer>().enabled = true;
 						}
 						
 						if (CurrentCircle % 2 == 0) {
-							if (Storage.GetCharacterCost(temp) <= Storage.GetTotalSouls() && temp != CharacterLike && temp != CharacterRate) {
+							if (Storage.GetCharacterCost(character) <= Storage.GetTotalSouls() && character != CharacterLike && character != CharacterRate) {
 								GameObject.Find("btn_unlock_0").transform.localPosition = new Vector3(2f, 6, 0);
-								if (Storage.GetCharacterCost(temp) < 100) {
+								if (Storage.GetCharacterCost(character) < 100) {
 									GameObject.Find("btn_unlock_label_0").GetComponent<C_TextBox>().Size = 1.4f;
-								} else if (Storage.GetCharacterCost(temp) < 1000) {
+								} else if (Storage.GetCharacterCost(character) < 1000) {
 									GameObject.Find("btn_unlock_label_0").GetComponent<C_TextBox>().Size = 1.2f;
 								} else {
 									GameObject.Find("btn_unlock_label_0").GetComponent<C_TextBox>().Size = 1f;
 								}
 								
-								GameObject.Find("btn_unlock_label_0").GetComponent<C_TextBox>().SetText(string.Empty + Storage.GetCharacterCost(temp));
+								GameObject.Find("btn_unlock_label_0").GetComponent<C_TextBox>().SetText(string.Empty + Storage.GetCharacterCost(character));
 								condition_0_0.GetComponent<C_TextBox>().SetText("unlock         ");
 							} else {
 								GameObject.Find("btn_unlock_0").transform.localPosition = new Vector3(-100, 6, 0);
@@ -1199,16 +1199,16 @@ public class C_MenuSystem : MonoBehaviour {
 								condition_1_0.GetComponent<C_TextBox>().SetText(" ");
 							}
 						} else {
-							if (Storage.GetCharacterCost(temp) <= Storage.GetTotalSouls() && temp != CharacterLike && temp != CharacterRate) {
+							if (Storage.GetCharacterCost(character) <= Storage.GetTotalSouls() && character != CharacterLike && character != CharacterRate) {
 								GameObject.Find("btn_unlock_1").transform.localPosition = new Vector3(2f, 6, 0);
-								if (Storage.GetCharacterCost(temp) < 100) {
+								if (Storage.GetCharacterCost(character) < 100) {
 									GameObject.Find("btn_unlock_label_1").GetComponent<C_TextBox>().Size = 1.4f;
-								} else if (Storage.GetCharacterCost(temp) < 1000) {
+								} else if (Storage.GetCharacterCost(character) < 1000) {
 									GameObject.Find("btn_unlock_label_1").GetComponent<C_TextBox>().Size = 1.2f;
 								} else {
 									GameObject.Find("btn_unlock_label_1").GetComponent<C_TextBox>().Size = 1f;
 								}
-								GameObject.Find("btn_unlock_label_1").GetComponent<C_TextBox>().SetText(string.Empty + Storage.GetCharacterCost(temp));
+								GameObject.Find("btn_unlock_label_1").GetComponent<C_TextBox>().SetText(string.Empty + Storage.GetCharacterCost(character));
 								condition_0_1.GetComponent<C_TextBox>().SetText("unlock         ");
 							} else {
 								GameObject.Find("btn_unlock_1").transform.localPosition = new Vector3(-100, 6, 0);
@@ -1439,7 +1439,7 @@ public class C_MenuSystem : MonoBehaviour {
 					GameObject.Find("drops_counter").GetComponent<C_TextBox>().SetText(string.Empty + drop);
 					
 					ScreenToChange = "screen_souls";
-					SetInitPltform();
+					SetInitPlatform();
 					RunEffect();
 					
 					if (CurrentCircle == 0) {
