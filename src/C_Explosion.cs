@@ -257,26 +257,26 @@ public class C_Explosion : C_FadeEffect
 
         float angle = 0;
 
-        float scaleMultiplyer = Color == "red" ? 1 : 1; 
+        float radiusMultiplier = Color == "red" ? 1 : 1; 
         // Non-red fire segments are drawn 1.7 times thicker.
-        float scaleMultiplyer2 = Color == "red" ? 1 : 1.7f; 
+        float scaleMultiplier = Color == "red" ? 1 : 1.7f; 
 
         // Each loop fills one quarter arc with randomly spaced segments. Steps of π/10..π/8 give
         // about 4–5 segments. The three rings differ in radius, thickness and speed, and the start
         // positions are replaced by the first Update.
         for (angle = 0.01f; angle < Mathf.PI / 2; angle += Random.Range(Mathf.PI / 10, Mathf.PI / 8))                                                                          //Сегментов вправо
-            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.033f, scaleMultiplyer * this.transform.localScale.x * 1.06f, angle, 0.005f);     //это нужно чтобы огонь не шел поочередно
+            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.033f, radiusMultiplier * this.transform.localScale.x * 1.06f, angle, 0.005f);     //это нужно чтобы огонь не шел поочередно
         for (angle = 0.1f; angle < Mathf.PI / 2; angle += Random.Range(Mathf.PI / 8, Mathf.PI / 6))
-            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.055f, scaleMultiplyer * this.transform.localScale.x * 1.00f, angle, 0.004f);
+            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.055f, radiusMultiplier * this.transform.localScale.x * 1.00f, angle, 0.004f);
         for (angle = 0.15f; angle < Mathf.PI / 2; angle += Random.Range(Mathf.PI / 6, Mathf.PI / 4))
-            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.040f, scaleMultiplyer * this.transform.localScale.x * 1.12f, angle, Random.Range(0.006f,0.008f));
+            GenerateMovingBow(new Vector3(1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.040f, radiusMultiplier * this.transform.localScale.x * 1.12f, angle, Random.Range(0.006f,0.008f));
 
         for (angle = -0.01f; angle > -Mathf.PI / 2; angle -= Random.Range(Mathf.PI / 10, Mathf.PI / 8))                                                                          //Сегментов влево
-            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.044f, scaleMultiplyer * this.transform.localScale.x * 1.06f, angle, 0.005f);
+            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.044f, radiusMultiplier * this.transform.localScale.x * 1.06f, angle, 0.005f);
         for (angle = -0.1f; angle > -Mathf.PI / 2; angle -= Random.Range(Mathf.PI / 8, Mathf.PI / 6))
-            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.055f, scaleMultiplyer * this.transform.localScale.x * 1.00f, angle, 0.004f);
+            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.055f, radiusMultiplier * this.transform.localScale.x * 1.00f, angle, 0.004f);
         for (angle = -0.15f; angle > -Mathf.PI / 2; angle -= Random.Range(Mathf.PI / 6, Mathf.PI / 4))
-            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplyer2 * this.transform.localScale.x * 0.040f, scaleMultiplyer * this.transform.localScale.x * 1.12f, angle, Random.Range(0.006f, 0.008f));
+            GenerateMovingBow(new Vector3(-1, 0, transform.position.z), scaleMultiplier * this.transform.localScale.x * 0.040f, radiusMultiplier * this.transform.localScale.x * 1.12f, angle, Random.Range(0.006f, 0.008f));
 
         // The top fire gets about three segments per side from each loop. The index is used as the
         // starting fraction along the path.
