@@ -115,7 +115,7 @@ public class C_BackgroundMovement : MonoBehaviour
 		}
 		
 		//dim
-		float level = (float)(-3) - transform.position.y / 301;
+		float level = -3 - transform.position.y / 301;
 		// The dim starts at y = -903 and is fully applied at y = -1204. At y = -1054.5 the level
 		// is 0.5, so the colour is half-blended toward black (power 0.25) at alpha 0.5.
 		level = Mathf.Clamp(level, 0.0f, 1.0f);
@@ -291,10 +291,10 @@ public class C_BackgroundMovement : MonoBehaviour
 			slicesScale *= 1.0f - ScaleDiff;
 		}
 		//BRIDGES
-		BridgeObjects[0].Add(GenerateNewBridgeObj(new Vector3(0.0f, (float)(-Random.Range(-24, 16)), MinDepth - colDepth * 0.5f), BridgeScale, -1));
+		BridgeObjects[0].Add(GenerateNewBridgeObj(new Vector3(0.0f, -Random.Range(-24, 16), MinDepth - colDepth * 0.5f), BridgeScale, -1));
 		// Sorting orders -1 and -3 place the bridges just behind background columns 0 and 1. The
 		// integer Random.Range excludes 16, so the start y runs from -15 to 24.
-		BridgeObjects[1].Add(GenerateNewBridgeObj(new Vector3(0.0f, (float)(-Random.Range(-24, 16)), MinDepth - colDepth * 1.8f), BridgeScale * 0.9f, -3));
+		BridgeObjects[1].Add(GenerateNewBridgeObj(new Vector3(0.0f, -Random.Range(-24, 16), MinDepth - colDepth * 1.8f), BridgeScale * 0.9f, -3));
 	}
 	private void AddBridge()
 	{

@@ -228,7 +228,7 @@ public class C_Explosion : C_FadeEffect
                 Vector3 pos = new Vector3(Circles[Circles.Count - 1].transform.position.x + Random.Range(-0.1f, 0.1f), Circles[Circles.Count - 1].transform.position.y + Circles[Circles.Count - 1].transform.localScale.y, 0);
                 Circles.Add(GenerateCircle(pos));
                 // Each new circle moves away from the one before it.
-                Vector2 vel = (Vector2)(Circles[Circles.Count - 1].transform.position - Circles[Circles.Count-2].transform.position);
+                Vector2 vel = Circles[Circles.Count - 1].transform.position - Circles[Circles.Count-2].transform.position;
                 vel.Normalize();
                 CirclesVelocities.Add(vel);
             }

@@ -422,7 +422,7 @@ public class C_MenuSystem : MonoBehaviour {
 		
 		ScreenToChange = "screen_main";
 		
-		Ratio = (float)Screen.width / (float)Screen.height;
+		Ratio = (float)Screen.width / Screen.height;
 		
 		// recommended for debugging:
 		PlayGamesPlatform.DebugLogEnabled = true;

@@ -151,7 +151,7 @@ public class C_PlantGrow : C_FadeEffect
                 objVertices.Add(new Vector3(j - (columns - 1) / 2.0f, i - (rows - 1) / 2.0f, 0));
                 // U spans only 1/8 of the texture and V only half, with U reversed across the
                 // columns.
-                objUVs.Add(new Vector2(1.0f - (float)j / 8.0f / (float)(columns - 1), (float)i / 2.0f / (rows - 1)));
+                objUVs.Add(new Vector2(1.0f - j / 8.0f / (columns - 1), i / 2.0f / (rows - 1)));
                 if (j != 0 && i != 0)
                 {
                     // Indices use columns as the stride; this is valid only because rows equals
